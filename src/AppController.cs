@@ -1,0 +1,16 @@
+using UnityEngine;
+using ValnoNor;
+
+public class AppController : MonoBehaviour {
+
+	void Start () 
+    {
+	
+	}
+
+	void Update () 
+    {
+	
+	}
+
+}

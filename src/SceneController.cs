@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty MonoBehaviour with no behaviour of its own.
+/// </summary>
+public class SceneController : MonoBehaviour
+{
+}

@@ -1,0 +1,59 @@
+using UnityEngine;
+using System;
+using ValnoNor.Services;
+
+public class ShallotsAnimator : MonoBehaviour {
+    tk2dSpriteAnimator _shallotsAnim;
+
+    string _currentShallotVO;
+
+    public Action OnShallotVOStarted, OnShallotVOComplete;
+    
+    void Start()
+    {
+        Sound.VOChannel.OnAudioStarted += HandleVOStarted;
+
+        _shallotsAnim = GetComponentInChildren<tk2dSpriteAnimator>();
+    }
+
+    private void HandleVOStarted(AudioVO vo)
+    {
+        // Any voice-over whose clip name contains SHALLOTS makes Shallots jump and arms the
+        // completion listener.
+        if (vo.ClipName.ToString().Contains("SHALLOTS"))
+        {
+            // Subscribed per clip; it is only removed when the matching clip completes and a
+            // listener exists.
+            Sound.VOChannel.OnAudioComplete += HandleShallotVOComplete;
+
+            if (OnShallotVOStarted != null)
+                OnShallotVOStarted();
+
+            _currentShallotVO = vo.ClipName;
+
+            _shallotsAnim.Play("Shallots/Jump");
+        }
+    }
+
+    private void HandleShallotVOComplete(AudioVO vo)
+    {
+        // With no OnShallotVOComplete listener the handler stays subscribed until OnDestroy.
+        if (vo.ClipName == _currentShallotVO && OnShallotVOComplete != null)
+        {
+            Sound.VOChannel.OnAudioComplete -= HandleShallotVOComplete;
+
+            OnShallotVOComplete();
+        }
+    }
+    
+    void OnDestroy()
+    {
+        _shallotsAnim = null;
+
+        Sound.VOChannel.OnAudioStarted -= HandleVOStarted;
+        Sound.VOChannel.OnAudioComplete -= HandleShallotVOComplete;
+
+        OnShallotVOStarted = null;
+        OnShallotVOComplete = null;
+    }
+}

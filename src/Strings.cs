@@ -1,0 +1,55 @@
+/// <summary>
+/// Values are implicit from 0 in declaration order, so inserting a member shifts every later value.
+/// </summary>
+public enum Strings
+{
+	gameTitle,
+	LocationTitle1,
+	LocationTitle2,
+	LocationTitle3,
+	LocationTitle4,
+	LocationTitle5,
+	pauseButtonContinue,
+	pauseButtonMute,
+	pauseButtonParents,
+	pauseButtonHelp,
+	pauseButtonMenu,
+	areYouSureTitle,
+	ParentsAreaURL,
+	/// <summary>
+	/// Most link keys come in pairs: an online key followed by its Offline variant.
+	/// </summary>
+	BannerURL,
+	BannerURLOffline,
+	MoreGamesURL,
+	MoreGamesURLOffline,
+	TermsURL,
+	TermsURLOffline,
+	PrivacyURL,
+	PrivacyURLOffline,
+	ContactURL,
+	ContactURLOffline,
+	PermissionsURL,
+	PermissionsURLOffline,
+	parentsGateTitle,
+	parentsGateBody,
+	parentsAreaTitle,
+	parentsAreaInfoTitle,
+	parentsAreaMoreGamesURL,
+	parentsAreaMoreGames,
+	parentsAreaContactAndInfo,
+	parentsAreahowToPlay,
+	parentsAreaRateThisApp,
+	parentsAreaResetGame,
+	parentsAreaTerms,
+	parentsAreaPrivacy,
+	parentsAreaContact,
+	parentsAreaPermissions,
+	parentsAreaLegal,
+	parents_rate_app_ios,
+	parents_rate_app_amazon,
+	parents_rate_app_google_play,
+	parents_area_bundle_id,
+	cameraRollAccessDenied,
+	cameraRollPopupOK
+}
