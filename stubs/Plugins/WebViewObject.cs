@@ -1,0 +1,70 @@
+// Stand-in for the native web view plug-in (WebViewObject), a plain one: no page is shown or
+// fetched. It keeps the URL and visibility; a file:// page that exists, or any http(s) page,
+// reports loaded a frame after LoadURL, and a missing file reports an error. The host sends what
+// the showing page says ("load", "close", "exitlink?url=...") through Engine.PageMessage.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+public class WebViewObject : MonoBehaviour, IFrameTicker
+{
+    private static readonly List<WebViewObject> loadOrder = new List<WebViewObject>();
+
+    private Action<string> callback;
+    private Action<string> onError;
+    private Action<string> onLoaded;
+    private string pendingUrl;
+
+    public float scaleFactor;
+
+    public string Url { get; private set; }
+    public bool Visible { get; private set; }
+
+    internal static void Reset() { loadOrder.Clear(); }
+
+    /// <summary>The visible view that loaded last: the page the user sees.</summary>
+    internal static bool SendFromPage(string message)
+    {
+        WebViewObject view = loadOrder.LastOrDefault(v => v != null && v.Visible && v.Url != null);
+        if (view == null || view.callback == null) return false;
+        Debug.Log("[webview] page says " + message);
+        view.callback(message);
+        return true;
+    }
+
+    public void Init(Action<string> cb = null, bool transparent = false, string ua = "", Action<string> err = null, Action<string> ld = null, bool enableWKWebView = false)
+    {
+        callback = cb;
+        onError = err;
+        onLoaded = ld;
+    }
+
+    public void ClearCache() { }
+
+    public void SetVisibility(bool visible) { Visible = visible; }
+
+    public void SetSize(Vector2 size, Vector2 center) { }
+
+    public void SetMargins(int left, int top, int right, int bottom) { }
+
+    public void LoadURL(string url)
+    {
+        Url = url;
+        pendingUrl = url;
+        loadOrder.Remove(this);
+        loadOrder.Add(this);
+        Debug.Log("[webview] load " + url);
+    }
+
+    void IFrameTicker.Advance(float deltaTime)
+    {
+        if (pendingUrl == null) return;
+        string url = pendingUrl;
+        pendingUrl = null;
+        bool missing = url.StartsWith("file://", StringComparison.Ordinal) && !File.Exists(Uri.UnescapeDataString(url.Substring("file://".Length)));
+        if (missing) onError?.Invoke("file not found: " + url);
+        else onLoaded?.Invoke(url);
+    }
+}
