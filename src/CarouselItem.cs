@@ -1,5 +1,5 @@
 using UnityEngine;
-using ValnoNor.Services;
+using static ValnoNor.Services;
 
 /// <summary>
 /// Carousel entry whose drag-out is swallowed when locked and raised as a click on a locked item

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using ValnoNor.Services;
+using static ValnoNor.Services;
 
 /// <summary>
 /// A button that selects on tap, fires on a second tap, and fires when dragged upward past

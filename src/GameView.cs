@@ -1,12 +1,7 @@
 using Scaffolding; 
 using UnityEngine;
 using ValnoNor;
-using GameSparks.Core;
-using ValnoNor.Sound;
-using ValnoNor.Controls;
 using ValnoNor.Utils;
-using ValnoNor.Device;
-using ValnoNor.EditorUtils;
 using UnityEngine.UI;
 using DG.Tweening;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using ValnoNor;
-using Frap.GameData;
 
 public class LocalisedText : MonoBehaviour
 {

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using ValnoNor;
-using ValnoNor.Services;
+using static ValnoNor.Services;
 
 /// <summary>
 /// Service that wraps the Android plugin for permissions, camera-roll and download saves, native
@@ -229,7 +229,7 @@ public class NativeUtils : AbstractService
         _completeCallback = completeCallback;
         _failCallback = failCallback;
 
-        SB_AndroidNative.ShowNativePopup(gameObject.name, "HandlePopupCallback", CMS.GetText(title), CMS.GetText(body), CMS.GetText(ok), CMS.GetText(cancel));
+        SB_AndroidNative.ShowNativePopup(gameObject.name, "HandlePopupCallback", Services.CMS.GetText(title), Services.CMS.GetText(body), Services.CMS.GetText(ok), Services.CMS.GetText(cancel));
     }
 
     public void ShowNativePopup(Strings body, Strings ok, Action completeCallback)
@@ -237,7 +237,7 @@ public class NativeUtils : AbstractService
         // Only the complete callback is set. A "false" reply would call whatever fail callback is
         // still stored from an earlier request.
         _completeCallback = completeCallback;
-        SB_AndroidNative.ShowNativePopup(gameObject.name, "HandlePopupCallback", string.Empty, CMS.GetText(body), CMS.GetText(ok));
+        SB_AndroidNative.ShowNativePopup(gameObject.name, "HandlePopupCallback", string.Empty, Services.CMS.GetText(body), Services.CMS.GetText(ok));
     }
 
     public void ShowNativePopup(Strings body, Strings ok, Strings cancel, Action completeCallback, Action failCallback)
@@ -245,7 +245,7 @@ public class NativeUtils : AbstractService
         _completeCallback = completeCallback;
         _failCallback = failCallback;
 
-        SB_AndroidNative.ShowNativePopup(gameObject.name, "HandlePopupCallback", string.Empty, CMS.GetText(body), CMS.GetText(ok), CMS.GetText(cancel));
+        SB_AndroidNative.ShowNativePopup(gameObject.name, "HandlePopupCallback", string.Empty, Services.CMS.GetText(body), Services.CMS.GetText(ok), Services.CMS.GetText(cancel));
     }
 
     public void HandlePopupCallback(string callback)

@@ -6,7 +6,6 @@ using ValnoNor.Utils;
 using System.Collections.Generic;
 using ValnoNor.Appstore;
 using System.IO;
-using ValnoNor.Tracking;
 
 /// <summary>
 /// Wraps the native web view: builds page URLs, falls back to bundled files offline, and routes

@@ -10,12 +10,14 @@ public class SB_BuildOptions
     /// Tracking ID for GA event tracking.
     /// </summary>
     public string trackingId = string.Empty;
+
+    public string consumerKey = string.Empty;
     
     /// <summary>
-    /// Used for logging; an unset ID prints as "trackingId: " with nothing after it.
+    /// Used for logging; an unset value prints with nothing after its label.
     /// </summary>
     public override string ToString()
     {
-        return "trackingId: " + trackingId;
+        return "trackingId: " + trackingId + ", consumerKey: " + consumerKey;
     }
 }

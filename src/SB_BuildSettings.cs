@@ -2,26 +2,7 @@ using UnityEngine;
 using System;
 using ValnoNor;
 
-public enum SB_BuildPlatforms
-{
-    iOS,
-    GooglePlay,
-    Amazon,
-    Samsung
-};
-
 #region CLASS DECLARATIONS
-
-[Serializable]
-public class SB_BuildOptions
-{
-    public string consumerKey = string.Empty;
-
-    public override string ToString ()
-    {
-        return "consumerKey: " + consumerKey;
-    }
-}
 
 [Serializable]
 public class SB_BuildOptionsGoogle : SB_BuildOptions

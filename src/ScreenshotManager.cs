@@ -1,10 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using SocialDialog;
 using System.IO;
 using ValnoNor;
-using FullSerializer;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using ValnoNor.Services;
+using static ValnoNor.Services;
 
 public class ShallotsAnimator : MonoBehaviour {
     tk2dSpriteAnimator _shallotsAnim;

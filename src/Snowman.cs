@@ -1,5 +1,5 @@
 using UnityEngine;
-using ValnoNor.Services;
+using static ValnoNor.Services;
 
 public class Snowman : ValnoNor.ScaryBehaviour {
 

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using Scaffolding;
 using ValnoNor;
 using ValnoNor.Utils;
-using ValnoNor.Tracking;
 
 /// <summary>
 /// Row of in-game buttons; each press pauses the game where needed and opens the matching popup.

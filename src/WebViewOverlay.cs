@@ -18,7 +18,7 @@ public class WebViewOverlay : AbstractView
 		Permissions
 	}
 
-	private SBWebView _webView;
+	protected SBWebView _webView;
 	private GameObject _loader;
 	public Action PageLoaded;
 	public Action PageClosed;

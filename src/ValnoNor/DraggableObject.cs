@@ -1,6 +1,5 @@
 using UnityEngine;
 using Scaffolding;
-using Scaffolding.Animation;
 
 namespace ValnoNor
 {

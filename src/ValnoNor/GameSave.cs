@@ -5,7 +5,6 @@ using System.Xml;
 using System.Reflection;
 using System.Collections.Generic;
 
-using ValnoNor.Services;
 
 namespace ValnoNor
 {

@@ -1,10 +1,6 @@
 using Scaffolding;
 using UnityEngine;
-using ValnoNor.Controls;
-using ValnoNor.Sound;
 using ValnoNor.Utils;
-using ValnoNor.Device;
-using GameSparks.Api.Requests;
 
 namespace ValnoNor
 {
@@ -161,7 +157,7 @@ namespace ValnoNor
 			{
 				url  = Services.CMS.GetText(Strings.parents_rate_app_amazon);
 
-				url = SBUtils.ParseAmazonStoreLink(url);
+				url = SB_Utils.ParseAmazonStoreLink(url);
 			}
 
 			// An empty link from CMS is skipped instead of opening a blank URL.

@@ -4,7 +4,6 @@ using System;
 using UnityEngine.Assertions;
 
 using ValnoNor;
-using ValnoNor.Services;
 
 namespace ValnoNor
 {
