@@ -120,7 +120,9 @@ namespace Player
             }
             foreach (tk2dBaseSprite sp in UnityEngine.Object.FindObjectsOfType<tk2dBaseSprite>())
             {
-                s.AppendLine("  sprite " + Path(sp.transform) + " \"" + sp.CurrentSprite.name + "\" at " + sp.transform.position);
+                tk2dSpriteAnimator anim = sp.GetComponent<tk2dSpriteAnimator>();
+                string clip = anim != null && anim.Playing ? " playing " + anim.CurrentClip.name : "";
+                s.AppendLine("  sprite " + Path(sp.transform) + " \"" + sp.CurrentSprite.name + "\"" + clip + " at " + sp.transform.position);
             }
             foreach (WebViewObject web in UnityEngine.Object.FindObjectsOfType<WebViewObject>())
             {
