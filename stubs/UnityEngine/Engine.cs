@@ -236,8 +236,7 @@ namespace UnityEngine
             Input.BeginFrame();
             while (inputQueue.Count > 0) Guard(inputQueue.Dequeue());
 
-            List<Component> all = Components();
-            foreach (Component c in all)
+            foreach (Component c in Components())
             {
                 if (!c.started && c.awoken && IsLive(c))
                 {
@@ -262,8 +261,12 @@ namespace UnityEngine
             foreach (Component c in Components()) if (c.started && IsLive(c)) Call(c, "OnGUI", null);
             ResumeCoroutines(true);
 
-            foreach (Object o in pendingDestroy.ToList()) if (!o.destroyed) DestroyNow(o);
-            pendingDestroy.Clear();
+            while (pendingDestroy.Count > 0)
+            {
+                Object o = pendingDestroy[0];
+                pendingDestroy.RemoveAt(0);
+                DestroyNow(o);
+            }
             if (pendingScene != null)
             {
                 string name = pendingScene;
