@@ -78,8 +78,6 @@ namespace UnityEngine
 
         public AnimationState this[string stateName] { get { return states.FirstOrDefault(s => s.name == stateName); } }
 
-        public bool isPlaying { get { return states.Any(s => s.playing); } }
-
         public bool Play()
         {
             if (clip == null) return false;

@@ -10,7 +10,6 @@ namespace UnityEngine
 {
     public sealed class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 384f;
         public RenderTexture targetTexture;
 
@@ -46,7 +45,7 @@ namespace UnityEngine
         public void Render() { }
     }
 
-    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
+    public enum TextureFormat { RGB24 = 3 }
 
     public class Texture : Object
     {

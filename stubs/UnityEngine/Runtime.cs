@@ -80,14 +80,14 @@ namespace UnityEngine
     /// <summary>The pointer is mouse button 0; the host's pointer and key calls feed it.</summary>
     public static class Input
     {
-        private static bool held, downThisFrame, upThisFrame;
+        private static bool downThisFrame, upThisFrame;
         private static readonly HashSet<KeyCode> keysThisFrame = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; private set; }
 
         internal static void Reset()
         {
-            held = downThisFrame = upThisFrame = false;
+            downThisFrame = upThisFrame = false;
             keysThisFrame.Clear();
             mousePosition = Vector3.zero;
         }
@@ -98,14 +98,13 @@ namespace UnityEngine
             keysThisFrame.Clear();
         }
 
-        internal static void Press(Vector3 p) { mousePosition = p; held = true; downThisFrame = true; }
+        internal static void Press(Vector3 p) { mousePosition = p; downThisFrame = true; }
         internal static void Move(Vector3 p) { mousePosition = p; }
-        internal static void Release(Vector3 p) { mousePosition = p; held = false; upThisFrame = true; }
+        internal static void Release(Vector3 p) { mousePosition = p; upThisFrame = true; }
         internal static void KeyDown(KeyCode k) { keysThisFrame.Add(k); }
 
         public static bool GetMouseButtonDown(int button) { return button == 0 && downThisFrame; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && upThisFrame; }
-        public static bool GetMouseButton(int button) { return button == 0 && held; }
         public static bool GetKeyDown(KeyCode key) { return keysThisFrame.Contains(key); }
     }
 

@@ -121,11 +121,6 @@ namespace UnityEngine
             }
         }
 
-        internal T FindInSubtree<T>(bool includeInactive)
-        {
-            return Subtree(includeInactive).SelectMany(g => g.components.OfType<T>()).FirstOrDefault();
-        }
-
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
     }
 
