@@ -66,7 +66,7 @@ namespace Player
             {
                 case "wait": Engine.RunSeconds(Number(w[1])); break;
                 case "frames": Engine.RunFrames(int.Parse(w[1])); break;
-                case "tap": Engine.PointerDown(Number(w[1]), Number(w[2])); Engine.PointerUp(Number(w[1]), Number(w[2])); break;
+                case "tap": Engine.PointerDown(Number(w[1]), Number(w[2])); Engine.RunFrames(5); Engine.PointerUp(Number(w[1]), Number(w[2])); break;
                 case "down": Engine.PointerDown(Number(w[1]), Number(w[2])); break;
                 case "move": Engine.PointerMove(Number(w[1]), Number(w[2])); break;
                 case "up": Engine.PointerUp(Number(w[1]), Number(w[2])); break;
@@ -103,13 +103,21 @@ namespace Player
         public static string Screen()
         {
             var s = new System.Text.StringBuilder();
-            s.AppendLine("scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            s.AppendLine("scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + " (tk2d platform " + tk2dSystem.CurrentPlatform + ")");
             AbstractView[] showing = UnityEngine.Object.FindObjectsOfType<AbstractView>();
             s.AppendLine("views: " + string.Join(", ", showing.Where(v => v.GetComponentInParent<ViewManager>() == null).Select(v => v.name)));
             s.AppendLine("overlays: " + string.Join(", ", showing.Where(v => v.GetComponentInParent<ViewManager>() != null).Select(v => v.name)));
             foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>())
             {
                 s.AppendLine("  text " + Path(t.transform) + " \"" + t.text + "\" alpha " + t.color.a.ToString("0.##", CultureInfo.InvariantCulture) + " at " + t.transform.position);
+            }
+            foreach (Image i in UnityEngine.Object.FindObjectsOfType<Image>().Where(i => i.GetComponent<Button>() == null))
+            {
+                s.AppendLine("  image " + Path(i.transform) + " alpha " + i.color.a.ToString("0.##", CultureInfo.InvariantCulture) + " at " + i.transform.position);
+            }
+            foreach (AudioSource a in UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying))
+            {
+                s.AppendLine("  audio " + Path(a.transform) + " playing " + a.clip.name + (a.mute ? " muted" : ""));
             }
             foreach (Button b in UnityEngine.Object.FindObjectsOfType<Button>())
             {

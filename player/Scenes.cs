@@ -21,6 +21,7 @@ namespace Player
             Engine.RegisterScene("Splash", Splash);
             Engine.RegisterScene("EmptyScene", () => Make("EmptyScene", null, typeof(EmptyScene)));
             Engine.RegisterScene("MainApp", MainApp);
+            Engine.RegisterScene("GameScene", GameScene);
             Engine.RegisterPrefab("Help/Minigame/Snowman", SnowmanHelp);
         }
 
@@ -51,6 +52,8 @@ namespace Player
                 StartingView("Splash", "SplashView", 1, ViewType.View),
                 StartingView("MainApp", "UIOverlay", 0, ViewType.Overlay),
                 StartingView("MainApp", "TitleView", 1, ViewType.View),
+                StartingView("GameScene", "UIOverlay", 0, ViewType.Overlay),
+                StartingView("GameScene", "GameView", 1, ViewType.View),
             };
 
             GameService services = Make("Services", null, typeof(GameService)).GetComponent<GameService>();
@@ -206,6 +209,141 @@ namespace Player
             MakeLabel("Title", canvas, 0, 250, Strings.gameTitle);
             MakeButton("PlayButton", canvas, 0, -200);
             MakeButton<CallToActionButton>("MoreGamesButton", MakeUI("Holder", canvas, 400, -300).transform, 0, 0);
+        }
+    
+        // ----- GameScene: the snowman game in sections -----
+
+        private static void GameScene()
+        {
+            GameObject cameraRig = Make("GameCamera", null);
+            Camera inputCamera = Make("tk2dCamera", cameraRig.transform, typeof(Camera), typeof(tk2dCamera)).GetComponent<Camera>();
+
+            GameObject game = Make("GameView", null, typeof(GameView), typeof(Animator), typeof(GameVoiceOver));
+            GameView view = game.GetComponent<GameView>();
+            Engine.SetAnimatorClips(game.GetComponent<Animator>(),
+                MakeClip("GameSectionIntro", (0f, "StartCharacters", null), (2f, "StopCharacters", null), (2.5f, "SectionTransitionComplete", null)),
+                MakeClip("GameSectionDecorate", (0f, "StartCharacters", null), (0.5f, "RevealSnowman", null), (1.5f, "StopCharacters", null), (2.5f, "SectionTransitionComplete", null)),
+                MakeClip("GameSectionScarf", (1f, "SectionTransitionComplete", null)),
+                MakeClip("GameSectionHat", (1f, "SectionTransitionComplete", null)),
+                MakeClip("GameSectionAdmire", (0f, "StartCharacters", null), (1f, "StopCharacters", null), (1.5f, "SectionTransitionComplete", null)),
+                MakeClip("GameSectionGetBundle", (0.5f, "ShowBuyBundleOverlay", null), (1.5f, "SectionTransitionComplete", null)));
+            VoiceOver(game.GetComponent<GameVoiceOver>());
+
+            Transform elements = Make("GameElements", game.transform).transform;
+            GameObject snowman = Make("Snowman", elements, typeof(Snowman), typeof(Animator));
+            snowman.transform.localPosition = new Vector3(0, -60, 0);
+            Engine.SetAnimatorClips(snowman.GetComponent<Animator>(), MakeClip("SnowmanIntro",
+                (0.5f, "MidSnowballLand", null), (0.5f, "PlaySplat", null), (1f, "TopSnowballLand", null), (1f, "PlaySplat", null)));
+            foreach (var ball in new[] { ("MidBall", 90f), ("TopBall", 180f) })
+            {
+                Transform t = MakeSprite(ball.Item1, snowman.transform, "snowman_" + ball.Item1.ToLower(), 0, ball.Item2).transform;
+                foreach (string splat in new[] { "Splat1", "Splat2" }) MakeSprite(splat, t, "splat").gameObject.AddComponent<tk2dSpriteAnimator>();
+            }
+            Make("PlacedObjects", snowman.transform);
+            MakeSprite("Scarf", snowman.transform, "", 0, 130);
+            MakeSprite("Hat", snowman.transform, "", 0, 230);
+
+            GameObject roller = Make("SnowballRoller", elements, typeof(SnowballRoller));
+            Transform snowball = Make("SnowBall", roller.transform).transform;
+            snowball.position = new Vector3(0, -250, 0);
+            Transform holder = Make("SnowballHolder", snowball).transform;
+            MakeSprite("SnowballSprite", holder, "snowball");
+
+            view.Sarah = Character<GameCharacterAnimator>("Sarah", elements, -300);
+            view.Duck = Character<GameCharacterAnimator>("Duck", elements, 300);
+            view.Shallots = Character<ShallotsAnimator>("Shallots", elements, 400);
+
+            Transform canvas = MakeCanvas(game.transform);
+            MakeUI("FlashOverlay", canvas, 0, 0, typeof(Image));
+            Decorator(canvas, inputCamera, snowman.GetComponent<Animator>());
+
+            AdmireGameSection admire = MakeUI("AdmireSection", canvas, 0, 0, typeof(AdmireGameSection)).GetComponent<AdmireGameSection>();
+            admire.PhotoButtons = MakeUI("PhotoButtons", admire.transform, 612, 0).GetComponent<RectTransform>();
+            MakeButton("TakePhotoButton", admire.PhotoButtons, 0, 60);
+            MakeButton("TickButton", admire.PhotoButtons, 0, -60);
+            admire.Sarah = view.Sarah.GetComponentInChildren<tk2dSpriteAnimator>();
+            admire.Duck = view.Duck.GetComponentInChildren<tk2dSpriteAnimator>();
+            admire.Shallots = view.Shallots.GetComponentInChildren<tk2dSpriteAnimator>();
+
+            MakeButton("RestartButton", canvas, 560, -300);
+        }
+
+        /// <summary>A character whose first child is its animated sprite.</summary>
+        private static T Character<T>(string name, Transform parent, float x) where T : Component
+        {
+            GameObject go = Make(name, parent, typeof(T));
+            go.transform.localPosition = new Vector3(x, -200, 0);
+            Make("Sprite", go.transform, typeof(tk2dSprite), typeof(tk2dSpriteAnimator));
+            if (go.GetComponent<T>() is GameCharacterAnimator c)
+            {
+                c.CharName = name;
+                c.BlinkAnim = "Blink";
+                c.EncourageAnims = new[] { "Cheer", "Jump" };
+            }
+            return go.GetComponent<T>();
+        }
+
+        /// <summary>The section voice-overs, as named in the inspector.</summary>
+        private static void VoiceOver(GameVoiceOver vo)
+        {
+            vo.GameIntro = Sounds.vo_intro_makesnowman;
+            GameVoiceOver.SectionVoiceOver Section(int id, string intro, string[] outros, string[] encouragements, string[] idles)
+            {
+                var s = new GameVoiceOver.SectionVoiceOver { Section = id, Intro = intro };
+                s.Outros.AddRange(outros);
+                s.Encouragements.AddRange(encouragements);
+                s.IdlePrompts.AddRange(idles);
+                return s;
+            }
+            vo.Sections.Add(Section(0, Sounds.vo_game_snowball1, new[] { Sounds.vo_gen_fantastic },
+                new[] { Sounds.vo_dance_in_keepgoing, Sounds.vo_dance_in_almost }, new[] { Sounds.vo_game_snowball2, Sounds.vo_game_touchscreen }));
+            vo.Sections.Add(Section(2, Sounds.vo_game_placeobjects, new[] { Sounds.vo_game_handsomefellow },
+                new[] { Sounds.vo_gen_goodchoice, Sounds.vo_gen_wonderful }, new[] { Sounds.vo_game_dragobjects, Sounds.vo_gen_taptick1 }));
+            vo.Sections.Add(Section(3, Sounds.SD_SHALLOTS_LINE_05_ChooseChooseChooseAScarf, new[] { Sounds.vo_gen_perfect },
+                new[] { Sounds.vo_gen_goodchoice }, new[] { Sounds.vo_help_taptheone_alt, Sounds.vo_gen_taptick2 }));
+            vo.Sections.Add(Section(4, Sounds.SD_SHALLOTS_LINE_07_ChooseChooseChooseAHat, new[] { Sounds.sarah_game_likethathat },
+                new[] { Sounds.vo_gen_excellent }, new[] { Sounds.vo_help_taptheone_alt }));
+            vo.Sections.Add(Section(5, Sounds.vo_gen_takeapicture, new[] { Sounds.vo_gen_celebrate1 },
+                new string[0], new[] { Sounds.vo_help_tapcamera, Sounds.vo_game_photo }));
+        }
+
+        /// <summary>
+        /// The decorator: its layer for placed items, hit points and the carousel, which rests along
+        /// the bottom of the screen and starts one height below it.
+        /// </summary>
+        private static void Decorator(Transform canvas, Camera inputCamera, Animator snowmanAnimator)
+        {
+            GameObject go = MakeUI("SnowmanDecorator", canvas, 0, 0, typeof(SnowmanDecorator));
+            SnowmanDecorator decorator = go.GetComponent<SnowmanDecorator>();
+            decorator.SnowmanAnimator = snowmanAnimator;
+            Transform layer = Make("DecorationLayer", go.transform).transform;
+            Make("PlacedObjects", layer);
+            Transform hitPoints = Make("HitPoints", layer).transform;
+            for (int i = 1; i <= 3; i++) Make("HitPoint" + i, hitPoints).transform.localPosition = new Vector3(0, i * 90 - 150, 0);
+
+            Transform holder = MakeUI("Carousel", go.transform).transform;
+            GameObject carouselGo = MakeUI("Carousel", holder, 0, -100, typeof(SB_BaseCarousel));
+            carouselGo.GetComponent<RectTransform>().sizeDelta = new Vector2(1024, 100);
+            SB_BaseCarousel carousel = carouselGo.GetComponent<SB_BaseCarousel>();
+            carousel.InputCamera = inputCamera;
+            carousel.carouselOffsets = new CarouselOffsets();
+            carousel.scrollLimits = new ScrollLimits();
+            Make("Content", carouselGo.transform);
+            GameObject background = Make("CarouselBackground", carouselGo.transform, typeof(tk2dSlicedSprite));
+            background.transform.localPosition = new Vector3(0, -334, 0);
+            background.GetComponent<tk2dSlicedSprite>().dimensions = new Vector2(1024, 100);
+            background.GetComponent<tk2dSlicedSprite>().SetSprite("carousel_background");
+            GameObject bounds = Make("CarouselBounds", carouselGo.transform);
+            bounds.transform.localPosition = new Vector3(0, -334, 0);
+            bounds.transform.localScale = new Vector3(1024, 100, 1);
+            ScaffoldingUGUIButton tick = MakeButton("CarouselTickButton", carouselGo.transform, 470, -334);
+            Engine.SetAnimatorClips(tick.gameObject.AddComponent<Animator>(), MakeClip("Idle"));
+
+            foreach (string name in new[] { "CarouselItem", "DragItem" })
+            {
+                GameObject item = MakeSprite(name, holder, "", 0, -1000).gameObject;
+                item.AddComponent<SB_CarouselDataItem>();
+            }
         }
     }
 }
