@@ -36,6 +36,7 @@ namespace ValnoNor
         {
             //load user profile
             PlayerProfile profile = Services.Save.LoadUserProfile<PlayerProfile> (0);
+            Services.State.MuteAudio (profile.Muted, false);
         }
 
         public void Save()
