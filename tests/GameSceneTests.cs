@@ -40,7 +40,7 @@ namespace Tests
                 .Select(i => ScreenOf(i.transform)).Skip(skip).First();
         }
 
-        private static void ToRolling(System.Action settings = null)
+        internal static void ToRolling(System.Action settings = null)
         {
             Game.ToTitle(settings);
             Engine.Press("PlayButton");
