@@ -22,6 +22,7 @@ namespace Player
             Engine.RegisterScene("EmptyScene", () => Make("EmptyScene", null, typeof(EmptyScene)));
             Engine.RegisterScene("MainApp", MainApp);
             Engine.RegisterScene("GameScene", GameScene);
+            Engine.RegisterScene("ParentsArea", ParentsArea);
             Engine.RegisterPrefab("Help/Minigame/Snowman", SnowmanHelp);
         }
 
@@ -54,6 +55,7 @@ namespace Player
                 StartingView("MainApp", "TitleView", 1, ViewType.View),
                 StartingView("GameScene", "UIOverlay", 0, ViewType.Overlay),
                 StartingView("GameScene", "GameView", 1, ViewType.View),
+                StartingView("ParentsArea", "ParentsArea", 0, ViewType.View),
             };
 
             GameService services = Make("Services", null, typeof(GameService)).GetComponent<GameService>();
@@ -344,6 +346,28 @@ namespace Player
                 GameObject item = MakeSprite(name, holder, "", 0, -1000).gameObject;
                 item.AddComponent<SB_CarouselDataItem>();
             }
+        }
+    
+        // ----- ParentsArea: the banner, its button layouts, the info pages and help -----
+
+        private static void ParentsArea()
+        {
+            GameObject area = Make("ParentsArea", null, typeof(ParentsArea));
+            MakeUI("Loading", MakeCanvas(area.transform), 0, 0, typeof(Image)).transform.parent.name = "UICanvas";
+            Transform canvas = MakeCanvas(area.transform);
+            MakeButton("BackButton", canvas, -460, 330);
+            var layouts = new[]
+            {
+                ("MainButtonLayout", new[] { "MoreAppsButton", "InfoButton", "RateButton", "HelpButton", "ResetButton" }),
+                ("InfoButtonLayout", new[] { "TermsButton", "PrivacyButton", "ContactButton", "PermissionsButton" }),
+                ("AreYouSureLayout", new[] { "YesButton", "NoButton" })
+            };
+            foreach (var layout in layouts)
+            {
+                Transform holder = MakeUI(layout.Item1, canvas, 0, -250).transform;
+                for (int i = 0; i < layout.Item2.Length; i++) MakeButton(layout.Item2[i], holder, (i - (layout.Item2.Length - 1) / 2f) * 180, 0);
+            }
+            MakeUI("Help", canvas, 0, 0, typeof(ParentsAreaHelp));
         }
     }
 }

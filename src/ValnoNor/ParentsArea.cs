@@ -103,6 +103,7 @@ namespace ValnoNor
 			GetButtonForName("PermissionsButton").AddButtonPressedHandlerNoButton(HandlePermissionsButton);
 			GetButtonForName("RateButton").AddButtonPressedHandlerNoButton(HandleRateButton);
 			GetButtonForName("HelpButton").AddButtonPressedHandlerNoButton(HandleHelpButton);
+			GetButtonForName("ResetButton").AddButtonPressedHandlerNoButton(HandleResetButton);
 
 
 			// Back uses the button-down event rather than pressed.
