@@ -97,8 +97,8 @@ namespace Player
         }
 
         /// <summary>
-        /// The active scene, the views and overlays showing, and each active text, button, sprite and
-        /// web view with its state and position.
+        /// The active scene, the views and overlays showing, and each active text, image, playing audio
+        /// source, button, sprite, picture and web view with its state and position.
         /// </summary>
         public static string Screen()
         {
@@ -131,6 +131,10 @@ namespace Player
                 tk2dSpriteAnimator anim = sp.GetComponent<tk2dSpriteAnimator>();
                 string clip = anim != null && anim.Playing ? " playing " + anim.CurrentClip.name : "";
                 s.AppendLine("  sprite " + Path(sp.transform) + " \"" + sp.CurrentSprite.name + "\"" + clip + " at " + sp.transform.position);
+            }
+            foreach (SpriteRenderer r in UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Where(r => r.sprite != null))
+            {
+                s.AppendLine("  picture " + Path(r.transform) + " " + r.sprite.texture.width + "x" + r.sprite.texture.height + " at " + r.transform.position);
             }
             foreach (WebViewObject web in UnityEngine.Object.FindObjectsOfType<WebViewObject>())
             {

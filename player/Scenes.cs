@@ -23,6 +23,7 @@ namespace Player
             Engine.RegisterScene("MainApp", MainApp);
             Engine.RegisterScene("GameScene", GameScene);
             Engine.RegisterScene("ParentsArea", ParentsArea);
+            Engine.RegisterScene("PhotoGallery", PhotoGallery);
             Engine.RegisterPrefab("Help/Minigame/Snowman", SnowmanHelp);
         }
 
@@ -56,6 +57,8 @@ namespace Player
                 StartingView("GameScene", "UIOverlay", 0, ViewType.Overlay),
                 StartingView("GameScene", "GameView", 1, ViewType.View),
                 StartingView("ParentsArea", "ParentsArea", 0, ViewType.View),
+                StartingView("PhotoGallery", "UIOverlay", 0, ViewType.Overlay),
+                StartingView("PhotoGallery", "PhotoGallery", 1, ViewType.View),
             };
 
             GameService services = Make("Services", null, typeof(GameService)).GetComponent<GameService>();
@@ -368,6 +371,21 @@ namespace Player
                 for (int i = 0; i < layout.Item2.Length; i++) MakeButton(layout.Item2[i], holder, (i - (layout.Item2.Length - 1) / 2f) * 180, 0);
             }
             MakeUI("Help", canvas, 0, 0, typeof(ParentsAreaHelp));
+        }
+    
+        // ----- PhotoGallery: a photo frame template, the title, the dim overlay and location buttons -----
+
+        private static void PhotoGallery()
+        {
+            GameObject gallery = Make("PhotoGallery", null, typeof(PhotoGallery));
+            gallery.GetComponent<PhotoGallery>().Offset = new Vector2(10, 10);
+            Transform canvas = MakeCanvas(gallery.transform);
+            GameObject holder = MakeButton<ScreenshotButton>("PhotoHolder", canvas, 0, 0).gameObject;
+            Make("Sprite", holder.transform, typeof(tk2dSlicedSprite)).GetComponent<tk2dSlicedSprite>().SetSprite("photo_frame");
+            MakeLabel("Title", canvas, 0, 330);
+            MakeUI("Overlay", canvas, 0, 0, typeof(Image));
+            MakeButton("NextButton", canvas, 460, 0);
+            MakeButton("BackButton", canvas, -460, 0);
         }
     }
 }

@@ -4,8 +4,8 @@ using Scaffolding;
 using UnityEngine;
 
 /// <summary>
-/// A photo frame in the gallery. It pops in and out in turn by its index, takes input only while it
-/// holds a photo, and a press zooms the photo to fill most of the canvas, a second press puts it
+/// A photo frame in the gallery. It pops in and out in turn by its index, ignores presses while it
+/// holds no photo, and a press zooms the photo to fill most of the canvas, a second press puts it
 /// back.
 /// </summary>
 public class ScreenshotButton : ScaffoldingUGUIButton
@@ -27,13 +27,11 @@ public class ScreenshotButton : ScaffoldingUGUIButton
 	public void SetEmpty()
 	{
 		_full = false;
-		ToggleEnabledInput(false);
 	}
 
 	public void SetFull()
 	{
 		_full = true;
-		ToggleEnabledInput(true);
 	}
 
 	public void Hide()

@@ -145,19 +145,21 @@ namespace UnityEngine
         public static void KeyPress(KeyCode key) { Queue(() => Input.KeyDown(key)); }
 
         /// <summary>
-        /// Presses a UI button by its GameObject name ("Ancestor/Name" picks among several); the
-        /// topmost (last in the hierarchy) wins. Runs pointer-down and pointer-up handlers, then
+        /// Presses a UI button by its GameObject name ("Ancestor/Name" picks among several, "Name#N"
+        /// the N-th in the hierarchy); otherwise the topmost (last in the hierarchy) wins. Runs pointer-down and pointer-up handlers, then
         /// onClick when the button is active and interactable. False when no active button matches.
         /// </summary>
         public static bool Press(string spec)
         {
             string[] parts = spec.Split('/');
-            string name = parts[parts.Length - 1];
+            string[] last = parts[parts.Length - 1].Split('#');
+            string name = last[0];
             string ancestor = parts.Length > 1 ? parts[0] : null;
-            GameObject target = ActiveObjects()
+            GameObject[] matches = ActiveObjects()
                 .Where(g => g.name == name && g.GetComponent<UI.Button>() != null)
                 .Where(g => ancestor == null || HasAncestor(g.transform, ancestor))
-                .LastOrDefault();
+                .ToArray();
+            GameObject target = last.Length > 1 ? matches.ElementAtOrDefault(int.Parse(last[1]) - 1) : matches.LastOrDefault();
             if (target == null) return false;
             Queue(() =>
             {
