@@ -35,6 +35,7 @@ namespace Player
             {
                 GameObject cam = Make(tag, null, typeof(Camera), typeof(DontDestroyOnLoad));
                 cam.tag = tag;
+                if (tag == "MainCamera") cam.AddComponent<tk2dCamera>();
             }
 
             Make("InputManager", null, typeof(InputManager), typeof(UnityEngine.EventSystems.EventSystem), typeof(StandaloneInput));
