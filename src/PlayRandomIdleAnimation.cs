@@ -17,8 +17,9 @@ public class PlayRandomIdleAnimation : ScaryBehaviour {
     private string _lastAnim;
 	// Use this for initialization
 	
-    void Start () 
+    public override void Start () 
     {
+		base.Start();
 		_anim = GetComponent<tk2dSpriteAnimator>();
         // Waits 0.1 seconds before starting the loop; the code gives no reason for this delay.
         Invoke("DelayedStart", 0.1f);
