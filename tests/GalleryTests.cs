@@ -113,6 +113,20 @@ namespace Tests
         }
 
         [Fact]
+        public void ScreenCapturesRunWithOrWithoutTheInterfaceAndLeaveTheCameraAsItWas()
+        {
+            Game.ToTitle();
+
+            GameService.Screenshot.TakeScreenshot(true, false);
+            GameService.Screenshot.TakeScreenshot(false, false);
+            Engine.RunFrames(2);
+
+            Assert.Null(Camera.main.targetTexture);
+            Assert.Null(RenderTexture.active);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
         public void AccessChecksAnswerFromTheDeviceAndTheEditorAlwaysHasAccess()
         {
             Game.Start(() => { Engine.CameraAccess = false; Engine.CameraRollAccess = true; });
