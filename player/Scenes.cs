@@ -357,7 +357,9 @@ namespace Player
         private static void ParentsArea()
         {
             GameObject area = Make("ParentsArea", null, typeof(ParentsArea));
-            MakeUI("Loading", MakeCanvas(area.transform), 0, 0, typeof(Image)).transform.parent.name = "UICanvas";
+            Transform uiCanvas = MakeCanvas(area.transform);
+            uiCanvas.name = "UICanvas";
+            MakeUI("Loading", uiCanvas, 0, 0, typeof(Image));
             Transform canvas = MakeCanvas(area.transform);
             MakeButton("BackButton", canvas, -460, 330);
             var layouts = new[]

@@ -129,7 +129,6 @@ namespace Tests
 
             sfx.SetVolume(0.25f);
             Assert.Equal(-60f, sfx.GetVolume(), 2);
-            Resources.Load<UnityEngine.Audio.AudioMixer>("MasterAudioMixer");
             Assert.Equal(0f, Services.Sound.VOChannel.GetVolume(), 2);
 
             AudioChannel vo = Services.Sound.VOChannel;

@@ -13,8 +13,7 @@ namespace Tests
     {
         private static WebViewObject Page(string overlay)
         {
-            return Game.Find<WebViewObject>("WebViewObject") == null ? null
-                : Object.FindObjectsOfType<WebViewObject>().First(w => w.transform.parent.parent.name == overlay);
+            return Object.FindObjectsOfType<WebViewObject>().First(w => w.transform.parent.parent.name == overlay);
         }
 
         private static bool Active(string button)

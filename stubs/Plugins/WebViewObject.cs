@@ -37,9 +37,10 @@ public class WebViewObject : MonoBehaviour, IFrameTicker
     internal static bool SendFromPage(string message)
     {
         WebViewObject view = loadOrder.LastOrDefault(v => v != null && v.Visible && v.Url != null);
-        if (view == null || view.Receiver.callback == null) return false;
+        Action<string> receive = view == null ? null : view.Receiver.callback;
+        if (receive == null) return false;
         Debug.Log("[webview] page says " + message);
-        view.Receiver.callback(message);
+        receive(message);
         return true;
     }
 

@@ -146,8 +146,9 @@ namespace UnityEngine
 
         /// <summary>
         /// Presses a UI button by its GameObject name ("Ancestor/Name" picks among several, "Name#N"
-        /// the N-th in the hierarchy); otherwise the topmost (last in the hierarchy) wins. Runs pointer-down and pointer-up handlers, then
-        /// onClick when the button is active and interactable. False when no active button matches.
+        /// the N-th in the hierarchy); otherwise the topmost (last in the hierarchy) wins. Runs
+        /// pointer-down and pointer-up handlers, then onClick when the button is active and
+        /// interactable. False when no active button matches.
         /// </summary>
         public static bool Press(string spec)
         {
