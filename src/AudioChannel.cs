@@ -22,6 +22,7 @@ public class AudioChannel : MonoBehaviour
     private List<AudioSource> _audioSources;
     private string _exposedVolumeKey;
     private bool _muted;
+    private bool _paused;
 
     public int AmountOfSources = 1;
     /// <summary>
@@ -64,6 +65,7 @@ public class AudioChannel : MonoBehaviour
         if (!SoundPaths.Paths.ContainsKey(clip.ToString()))
         {
             Log("NO AUDIO CLIP CALLED " + clip + " FOUND!", LogType.Error);
+            return null;
         }
         string clipName = SoundPaths.Paths[clip.ToString()];
 
@@ -75,7 +77,7 @@ public class AudioChannel : MonoBehaviour
         // being restarted or having its settings changed.
         var playingSource = GetNextAvailableAudioSource();
 
-        if (playingSource.clip != null && playingSource.clip.name == clip.ToString())
+        if (playingSource.clip != null && playingSource.clip.name == clip.name)
         {
             return playingSource;
         }
@@ -347,6 +349,7 @@ public class AudioChannel : MonoBehaviour
 
     public void PauseAudio()
     {
+        _paused = true;
 
         if (_playingAudio != null)
         {
@@ -360,6 +363,7 @@ public class AudioChannel : MonoBehaviour
 
     public void ResumeAudio()
     {
+        _paused = false;
         if (_playingAudio != null)
         {
             for (int i = 0; i < _playingAudio.Count; i++)
@@ -407,8 +411,10 @@ public class AudioChannel : MonoBehaviour
 
     private void UpdateAudioQueue()
     {
-        // Runs every LateUpdate; while the game is paused only a single-source channel is updated.
-        if (!Services.State.IsPaused() || _audioSources.Count == 1)
+        // Runs every LateUpdate; while the game is paused only a single-source channel is updated,
+        // and a channel whose audio is paused waits for ResumeAudio, so its paused sources are not
+        // taken as finished.
+        if (!_paused && (!Services.State.IsPaused() || _audioSources.Count == 1))
         {
             for (int i = 0; i < _audioSources.Count; i++)
             {
@@ -437,7 +443,6 @@ public class AudioChannel : MonoBehaviour
                 else if (_audioSources[i].clip == null && _audioSources.Count == 1)
                 {
                     
-                    StartCoroutine(PlayNextAudioInQueue());
                     StartCoroutine(PlayNextAudioInQueue());
                 }
 
@@ -471,7 +476,9 @@ public class AudioChannel : MonoBehaviour
             yield return new WaitForEndOfFrame();
         }
 
-        if (_queuedAudio != null)
+        // Waits ended by one resume all run in the same frame; only one that finds the source free
+        // starts an entry, so no queued entry replaces the one just started.
+        if (_queuedAudio != null && _audioSources[0].clip == null)
         {
             for (int i = 0; i < _queuedAudio.Count; i++)
             {

@@ -59,6 +59,8 @@ public class CarouselItem : DragOutTapButton
 	public override void Reset ()
 	{
 		base.Reset ();
+		// A cancelled drag puts the dragged "Button" child back where Setup found it.
+		_mainSprite.transform.localPosition = _draggingStartPos;
 	}
 
 	public void ItemPlacedInCarousel ()

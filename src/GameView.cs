@@ -170,8 +170,6 @@ public class GameView : BaseDrareViaView
 
 		CompleteSection();
 		_currentSection = SECTION_UPSELL;
-
-		StartSection();
 	}
 
 	/// <summary>

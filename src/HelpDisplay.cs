@@ -53,10 +53,12 @@ public class HelpDisplay : MonoBehaviour {
 	protected virtual void VoiceOverComplete(AudioVO vo) {
 		if(vo.ClipName == _voiceOver[_index]) {
 			// Rewinds the clip to its first frame and holds it there with speed 0 until the next
-			// voice-over starts.
-			_fingerAnimation[_animations[_index].name].time = 0f;
-			_fingerAnimation[_animations[_index].name].speed = 0f;
-			_fingerAnimation.Play();
+			// voice-over starts; a voice-over with no clip has nothing to rewind.
+			if(_animations.Count > _index) {
+				_fingerAnimation[_animations[_index].name].time = 0f;
+				_fingerAnimation[_animations[_index].name].speed = 0f;
+				_fingerAnimation.Play();
+			}
 
 			_index++;
 			// Wraps on the sprite count here, but on the voice-over count in AnimatedHelpDisplay.

@@ -315,6 +315,13 @@ namespace Tests
             Assert.True(item.Available);
             Assert.False(item.transform.Find("DragTargetSprite").gameObject.activeSelf);
             Assert.True(Services.Sound.SFXChannel.IsPlaying(Sounds.SndButton1));
+
+            Engine.PointerMove(100, 50);
+            Engine.RunFrames(1);
+            item.OnPointerUp(data);
+            Engine.PointerUp(100, 50);
+            Assert.False(item.IsDragging());
+            Assert.Equal(Vector3.zero, item.transform.Find("Button").localPosition);
         }
     }
 }

@@ -143,6 +143,42 @@ namespace Tests
         }
 
         [Fact]
+        public void AVoiceChannelKeepsItsClipWhilePausedAndQueuedLinesWaitForTheirTurn()
+        {
+            Game.ToTitle();
+            AudioChannel vo = Services.Sound.VOChannel;
+            vo.StopAll();
+            Engine.RunSeconds(0.1f);
+            int completed = 0;
+            vo.OnAudioComplete += v => completed++;
+
+            AudioSource source = vo.Play(Sounds.vo_gen_happy);
+            Engine.RunSeconds(0.3f);
+            Assert.Same(source, vo.Play(Sounds.vo_gen_happy));
+            Assert.InRange(source.time, 0.25f, 0.35f);
+
+            vo.PauseAudio();
+            Engine.RunSeconds(1f);
+            Assert.True(vo.IsPlaying(Sounds.vo_gen_happy));
+            Assert.Equal(0, completed);
+            vo.ResumeAudio();
+            Engine.RunFrames(1);
+            Assert.True(source.isPlaying);
+
+            vo.StopAll();
+            Engine.RunSeconds(0.1f);
+            Services.State.PauseGame(true);
+            vo.PlayQueued(Sounds.vo_gen_merry);
+            vo.PlayQueued(Sounds.vo_gen_well);
+            Engine.RunSeconds(0.2f);
+            Services.State.PauseGame(false);
+            Engine.RunFrames(2);
+            Assert.True(vo.IsPlaying(Sounds.vo_gen_merry));
+            Engine.RunSeconds(1.1f);
+            Assert.True(vo.IsPlaying(Sounds.vo_gen_well));
+        }
+
+        [Fact]
         public void BlinksAndIdlesPlayAfterTheirDelayOnlyWhileNothingElsePlaysOrTheGameIsPaused()
         {
             Game.ToTitle();

@@ -233,8 +233,9 @@ namespace Tests
             ToAdmire();
 
             Engine.Press("TickButton");
+            Assert.True(Game.RunUntil(() => Services.View.GetOverlay<BuyItNowOverlay>() != null, 6f));
+            Assert.False(Services.Sound.VoiceIsPlaying);
             Assert.True(Game.RunUntil(() => Mathf.Abs(View.GetButtonForName("RestartButton").transform.localPosition.x - 470f) < 0.01f, 6f));
-            Assert.NotNull(Services.View.GetOverlay<BuyItNowOverlay>());
             Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "snowman_0.png")));
 
             AudioSource music = Services.Sound.BGChannel.GetFirstPlayingVO().Source;
