@@ -126,6 +126,7 @@ public class SB_BaseCarousel : SB_Base
 	private Vector3 _carouselInitialPos;
 	
 	private float _carouselHeight = -100000;
+	private Vector2? _boundsYVals;
 	
 	// Use this for initialization
 	protected override void Start ()
@@ -164,7 +165,12 @@ public class SB_BaseCarousel : SB_Base
 	*/
 	public void CarouselMove ()
 	{
-		SetupBounds ();
+		// Bounds set from y values are set up again from the same values.
+		if (_boundsYVals != null) {
+			SetupBoundsWithYVals (_boundsYVals.Value.x, _boundsYVals.Value.y);
+		} else {
+			SetupBounds ();
+		}
 		
 		_targetPos = _contentLayer.transform.position;
 		for (int i = 0; i < _items.Count; i++) {
@@ -231,6 +237,7 @@ public class SB_BaseCarousel : SB_Base
 	
 	public void SetupBoundsWithYVals (float ymin, float ymax)
 	{
+		_boundsYVals = new Vector2 (ymin, ymax);
 		GameObject bgo = transform.Find ("CarouselBounds").gameObject;
 		
         // define bounds for carousel
@@ -351,6 +358,7 @@ public class SB_BaseCarousel : SB_Base
 						// once; setting _resizing only starts the layer recentring.
 						dataItem.item.transform.position = new Vector3 (dataItem.targetPos.x + prevWidth, dataItem.targetPos.y, (dataItem.item).transform.position.z);
 						dataItem.targetPos = dataItem.item.transform.position;
+						dataItem.defaultPos.x += prevWidth;
 						
 					}
 				}
@@ -495,6 +503,7 @@ public class SB_BaseCarousel : SB_Base
 						// Later items move left by the removed item's span. With imediate they
 						// jump there; otherwise the resize pass animates them.
 						dataItem.targetPos = new Vector3 (dataItem.item.transform.position.x - prevWidth, (dataItem.item).transform.position.y, (dataItem.item).transform.position.z);
+						dataItem.defaultPos.x -= prevWidth;
 						if (imediate) {
 							dataItem.transform.position = dataItem.targetPos;
 						}
@@ -858,6 +867,13 @@ public class SB_BaseCarousel : SB_Base
 								_intialItem = -1;
 							}
 						}
+					} else {
+						// Outside the carousel a held pointer no longer drags it, and a release
+						// still ends the press.
+						_dragging = false;
+						if (Input.GetMouseButtonUp (0)) {
+							_mouseDown = false;
+						}
 					}
 					// Momentum decays linearly by _scrollDecel per second toward zero and stops
 					// exactly at zero rather than changing sign.
@@ -1177,7 +1193,7 @@ public class SB_BaseCarousel : SB_Base
 				return (new Vector3 (0 - (_itemWidth), _contentLayer.transform.position.y, _contentLayer.transform.position.z));
 				
 			case POSITION_OFF_LEFT:
-				return (new Vector3 (0 - _carouselMax + bounds.max.x, _contentLayer.transform.position.y, _contentLayer.transform.position.z));
+				return (new Vector3 (0 - _carouselMax + bounds.min.x, _contentLayer.transform.position.y, _contentLayer.transform.position.z));
 			case POSITION_OFF_RIGHT:
 				return (new Vector3 (bounds.max.x, _contentLayer.transform.position.y, _contentLayer.transform.position.z));
 		}
@@ -1227,8 +1243,9 @@ public class SB_BaseCarousel : SB_Base
 				}	
 			}		
 			
-			// Drag listeners are told even when the item is not selectable; in that case
+			// Listeners are told even when the item is not selectable; in that case
 			// _selectedItem is null after UnselectItem and no event fires.
+			NotifyItemSelect ();
 			NotifyItemDrag ();
 			ResetItem ();
 			

@@ -118,10 +118,13 @@ namespace Tests
             Game.ToTitle();
             var items = new List<GameObject>();
             SB_BaseCarousel carousel = Carousel(items);
+            GameObject told = null;
+            carousel.OnSelectItem += item => told = item;
 
             Engine.PointerDown(457, 384);
             Engine.RunFrames(1);
             Assert.Same(items[4].GetComponent<SB_CarouselDataItem>(), carousel.GetSelected());
+            Assert.Same(items[4], told);
             Assert.Equal(1.2f, items[4].transform.localScale.x, 2);
             Assert.Same(carousel.GetSelected(), carousel.GetTapped());
             Engine.PointerUp(457, 384);
@@ -164,6 +167,16 @@ namespace Tests
             Engine.PointerUp(460, 384);
             Engine.RunSeconds(1f);
             Assert.InRange(content.position.x, -760f, -700f);
+
+            Engine.PointerDown(600, 384);
+            Engine.PointerMove(640, 384);
+            Engine.PointerMove(640, 600);
+            Engine.RunSeconds(2f);
+            float held = content.position.x;
+            Engine.RunFrames(1);
+            Assert.Equal(held, content.position.x);
+            Engine.PointerUp(640, 600);
+            Assert.False(carousel.MouseDown);
         }
 
         [Fact]
@@ -172,6 +185,8 @@ namespace Tests
             Game.ToTitle();
             var items = new List<GameObject>();
             SB_BaseCarousel carousel = Carousel(items, snap: true);
+            carousel.RemoveItemAt(2, true);
+            float[] laidOut = items.Select(i => i.transform.localPosition.x).ToArray();
 
             Engine.PointerDown(600, 384);
             Engine.PointerMove(570, 384);
@@ -181,6 +196,10 @@ namespace Tests
             GameObject central = items.OrderBy(i => Mathf.Abs(X(i))).First();
             Assert.Equal(0f, X(central), 1);
             Assert.Same(central.GetComponent<SB_CarouselDataItem>(), carousel.GetClosestCentralItem());
+
+            Engine.PointerDown(600, 384);
+            Assert.Equal(laidOut, items.Select(i => i.transform.localPosition.x).ToArray());
+            Engine.PointerUp(600, 384);
         }
 
         [Fact]
@@ -206,6 +225,16 @@ namespace Tests
 
             carousel.PlaceAtXPos(100f);
             Assert.Equal(100f, content.position.x, 1);
+            carousel.PlaceAtPoint(SB_BaseCarousel.POSITION_OFF_LEFT);
+            Assert.Equal(-1390f, content.position.x, 1);
+
+            carousel.SetupBoundsWithYVals(434, 634);
+            carousel.ScrollToPoint(SB_BaseCarousel.POSITION_LEFT, 0.2f);
+            Engine.RunSeconds(0.3f);
+            Engine.PointerDown(700, 534);
+            Engine.PointerMove(680, 534);
+            Assert.Equal(-320f, content.position.x, 1);
+            Engine.PointerUp(680, 534);
         }
 
         [Fact]

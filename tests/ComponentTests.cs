@@ -142,6 +142,32 @@ namespace Tests
             Assert.True(vo.IsPlaying(Sounds.vo_gen_well));
         }
 
+        /// <summary>A plain help of two hints, the second without a finger clip.</summary>
+        private class TwoHintHelp : HelpDisplay
+        {
+            public override void Setup()
+            {
+                base.Setup();
+                _sprites = new List<string> { "hint_one", "hint_two" };
+                _voiceOver = new List<string> { Sounds.vo_gen_happy, Sounds.vo_gen_merry };
+            }
+        }
+
+        [Fact]
+        public void AHelpCyclesItsHintsWhenALineHasNoFingerClip()
+        {
+            Game.ToTitle();
+            TwoHintHelp help = Place<TwoHintHelp>("TwoHints", h => h._animations = new List<AnimationClip> { new AnimationClip { name = "Point" } });
+            new GameObject("Sprite", typeof(tk2dSprite)).transform.SetParent(help.transform, false);
+            new GameObject("FingerAnimation", typeof(Animation)).transform.SetParent(help.transform, false);
+            help.Setup();
+            help.Show();
+
+            Assert.True(Game.RunUntil(() => Services.Sound.VOChannel.IsPlaying(Sounds.vo_gen_merry), 3f));
+            Assert.True(Game.RunUntil(() => Services.Sound.VOChannel.IsPlaying(Sounds.vo_gen_happy), 3f));
+            Assert.Equal("hint_one", help.GetComponentInChildren<tk2dSprite>().CurrentSprite.name);
+        }
+
         [Fact]
         public void AVoiceChannelKeepsItsClipWhilePausedAndQueuedLinesWaitForTheirTurn()
         {
