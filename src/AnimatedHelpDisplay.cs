@@ -79,7 +79,8 @@ public class AnimatedHelpDisplay : HelpDisplay {
 
 	protected override void OnDestroy() {
 		
-		_animEvents.OnAnimationComplete -= AnimationComplete;
+		// Show may never have run, leaving no events to leave.
+		if (_animEvents != null) _animEvents.OnAnimationComplete -= AnimationComplete;
 
 		base.OnDestroy();
 	}

@@ -16,6 +16,7 @@ public class LocationParticleSnow : ValnoNor.ScaryBehaviour
 
         _cam = Camera.main.transform.GetComponent<tk2dCamera>();
         _particles = GetComponent<ParticleSystem>();
+        _previousCamX = _cam.transform.position.x;
 
         // Location width is fixed here rather than read from the scene.
         _locationBoundsX = 3841f;

@@ -59,7 +59,8 @@ public class SB_CarouselDataItem : MonoBehaviour {
 
 	/// <summary>
 	/// Bounds passed to SetBounds always win; otherwise the sprite is looked up with priority
-	/// boundsItem, then item, then this object, falling back to the 100x100 default box.
+	/// boundsItem, then item, then this object, each only where it has one, falling back to the
+	/// 100x100 default box.
 	/// </summary>
 	public Bounds GetBounds()
 	{
@@ -69,11 +70,11 @@ public class SB_CarouselDataItem : MonoBehaviour {
 		}
 		
 		tk2dBaseSprite sprite = gameObject.GetComponent<tk2dBaseSprite>();
-		if (item != null)
+		if (item != null && item.GetComponent<tk2dBaseSprite>() != null)
 		{
 			sprite = item.GetComponent<tk2dBaseSprite>();
 		}
-		if (boundsItem != null)
+		if (boundsItem != null && boundsItem.GetComponent<tk2dBaseSprite>() != null)
 		{
 			sprite = boundsItem.GetComponent<tk2dBaseSprite>();
 		}

@@ -7,9 +7,9 @@ public class ScaleCanvasToAspectRatio : MonoBehaviour {
 	void Awake () {
 	
 		UnityEngine.UI.CanvasScaler s = GetComponent<UnityEngine.UI.CanvasScaler> ();
-		// Scales by aspect ratio times 1.5, so a 3:2 screen gives exactly 1; the editor always
-		// uses 1.
-		float f = (float)Screen.width / (float)Screen.height * 1.5f;
+		// Scales by the height-to-width ratio times 1.5, so a 3:2 screen gives exactly 1; the
+		// editor always uses 1.
+		float f = (float)Screen.height / (float)Screen.width * 1.5f;
 		if (Application.isEditor)
 		{
 			f = 1f;

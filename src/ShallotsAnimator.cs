@@ -22,8 +22,8 @@ public class ShallotsAnimator : MonoBehaviour {
         // completion listener.
         if (vo.ClipName.ToString().Contains("SHALLOTS"))
         {
-            // Subscribed per clip; it is only removed when the matching clip completes and a
-            // listener exists.
+            // Subscribed once at a time; it is removed when the matching clip completes.
+            Sound.VOChannel.OnAudioComplete -= HandleShallotVOComplete;
             Sound.VOChannel.OnAudioComplete += HandleShallotVOComplete;
 
             if (OnShallotVOStarted != null)
@@ -37,12 +37,12 @@ public class ShallotsAnimator : MonoBehaviour {
 
     private void HandleShallotVOComplete(AudioVO vo)
     {
-        // With no OnShallotVOComplete listener the handler stays subscribed until OnDestroy.
-        if (vo.ClipName == _currentShallotVO && OnShallotVOComplete != null)
+        if (vo.ClipName == _currentShallotVO)
         {
             Sound.VOChannel.OnAudioComplete -= HandleShallotVOComplete;
 
-            OnShallotVOComplete();
+            if (OnShallotVOComplete != null)
+                OnShallotVOComplete();
         }
     }
     

@@ -34,9 +34,8 @@ public class SplashCreditsManager : MonoBehaviour {
             }
         } else {
             _isShowing = false;
-            // Called without a null check, so a handler must be assigned before the last logo is
-            // reached.
-            CreditsComplete();
+            // A call after the handler has unsubscribed itself has no one to tell.
+            if (CreditsComplete != null) CreditsComplete();
         }
     }
 

@@ -362,7 +362,7 @@ namespace Tests
         {
             Game.ToTitle();
             Assert.Equal("#_EDITOR_", Place<BuildNumber>("Build", null, typeof(Text)).GetComponent<Text>().text);
-            Assert.Equal(2f, Place<ScaleCanvasToAspectRatio>("Scaler", null, typeof(CanvasScaler)).GetComponent<CanvasScaler>().scaleFactor, 3);
+            Assert.Equal(1.125f, Place<ScaleCanvasToAspectRatio>("Scaler", null, typeof(CanvasScaler)).GetComponent<CanvasScaler>().scaleFactor, 3);
 
             int clicks = 0;
             GUIButton button = Place<GUIButton>("GuiButton", b => { b.ButtonTexture = new Texture2D(100, 50); b.ButtonCallback = () => clicks++; });
