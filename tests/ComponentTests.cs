@@ -74,12 +74,57 @@ namespace Tests
             Assert.Equal(2, loaded.FirstTimeRun);
             Assert.Null(loaded.Name);
             Assert.Null(loaded.UnlockedAnimals);
-            Assert.Equal(0, Services.Save.LoadUserProfile<WLAPlayerProfile>(0).UnlockLevel);
+            WLAPlayerProfile reset = Services.Save.LoadUserProfile<WLAPlayerProfile>(0);
+            Assert.Equal((0, 2), (reset.UnlockLevel, reset.FirstTimeRun));
+
+            Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "user", "userprofile1"));
+            Services.Save.Save(new WLAPlayerProfile { ProfileID = 1, Name = "Bob", FirstTimeRun = 5 });
+            Services.Save.Save(profile);
+            Services.Save.LoadUserProfile<WLAPlayerProfile>(1);
+            Services.Save.ResetActiveProfile();
+            Assert.Equal("Ann", Services.Save.LoadUserProfile<WLAPlayerProfile>(0).Name);
+            reset = Services.Save.LoadUserProfile<WLAPlayerProfile>(1);
+            Assert.Equal(("", 5), (reset.Name, reset.FirstTimeRun));
 
             Assert.Equal(-1, Services.Save.GetTotalScreenshots("LocationBeach"));
             Services.Save.SaveScreenshot(new Texture2D(4, 4).EncodeToPNG(), "LocationBeach", 0);
             Services.Save.SaveScreenshot(new Texture2D(4, 4).EncodeToPNG(), "LocationBeach", 1);
             Assert.Equal(1, Services.Save.GetTotalScreenshots("LocationBeach"));
+        }
+
+        /// <summary>A profile with the field kinds the game's own profiles lack.</summary>
+        private class PetProfile : PlayerProfile
+        {
+            public AnimalType Favourite;
+            public float Weight;
+            public List<float> Meals;
+            public List<string> Notes;
+        }
+
+        [Fact]
+        public void ProfilesKeepTheirTextNumbersAndEnumsUnderAnyCulture()
+        {
+            Game.Start();
+            Engine.RunFrames(3);
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Services.Save.Save(new PetProfile
+                {
+                    Name = "Tom & <Jerry>", Favourite = AnimalType.Frog, Weight = 1.5f,
+                    Meals = new List<float> { 0.5f, 2f }, Notes = new List<string> { "fish, rice", @"C:\pets\", "plain" }
+                });
+                PetProfile loaded = Services.Save.LoadUserProfile<PetProfile>(0);
+
+                Assert.Equal(("Tom & <Jerry>", AnimalType.Frog, 1.5f), (loaded.Name, loaded.Favourite, loaded.Weight));
+                Assert.Equal(new[] { 0.5f, 2f }, loaded.Meals);
+                Assert.Equal(new[] { "fish, rice", @"C:\pets\", "plain" }, loaded.Notes);
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -91,8 +136,11 @@ namespace Tests
             doc.LoadXml("<config><game><item><foodDropChance>0.5</foodDropChance><maxFoodInternal>7</maxFoodInternal></item>" +
                         "<item><fx_map_combine>sparkle</fx_map_combine></item></game></config>");
             var configs = new List<ValnoNor.Config>();
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
 
             GameService.Data.LoadFromXML(doc.GetElementsByTagName("game"), configs);
+            System.Globalization.CultureInfo.CurrentCulture = culture;
 
             Assert.Equal(2, configs.Count);
             Assert.Equal((0.5f, 7), (configs[0].foodDropChance, configs[0].maxFoodInternal));
@@ -140,6 +188,29 @@ namespace Tests
             vo.RemoveFromQueue(Sounds.vo_gen_merry);
             Engine.RunSeconds(1.1f);
             Assert.True(vo.IsPlaying(Sounds.vo_gen_well));
+        }
+
+        /// <summary>A behaviour that leaves the game's update list from its own update.</summary>
+        private class OneShot : ScaryBehaviour
+        {
+            public int Updates;
+
+            public override void UpdateLoop()
+            {
+                Updates++;
+                Services.State.RemoveBheaviour(this);
+            }
+        }
+
+        [Fact]
+        public void ABehaviourMayLeaveTheUpdateListFromItsOwnUpdate()
+        {
+            Game.ToTitle();
+            OneShot shot = Place<OneShot>("OneShot");
+            Engine.RunSeconds(0.5f);
+
+            Assert.Equal(1, shot.Updates);
+            Assert.Empty(Engine.Errors);
         }
 
         /// <summary>A plain help of two hints, the second without a finger clip.</summary>

@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Scaffolding;
 using UnityEngine;
 using ValnoNor;
 using Xunit;
@@ -56,6 +58,23 @@ namespace Tests
             Assert.NotNull(Services.View.GetOverlay<UIOverlay>());
             Assert.True(Game.Find<RectTransform>("Logo1").gameObject.activeInHierarchy);
             Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void AnAppWithNoStartupItemsStartsItsViewManagerAtOnce()
+        {
+            Engine.Reset();
+            Engine.RegisterScene("Bare", () =>
+            {
+                ViewManager manager = new GameObject("ViewManager", typeof(ViewManager)).GetComponent<ViewManager>();
+                manager.StartingViews.Add(new ScaffoldingStartingView { SceneName = "Bare", StartingViewName = "Plain", StartingViewType = ViewType.View });
+                new GameObject("Plain", typeof(BaseScaryBestiesView)).SetActive(false);
+                new GameObject("AppController", typeof(BaseAppController)).GetComponent<BaseAppController>().StartupItems = new List<AbstractStartupObject>();
+            });
+            Engine.Start("Bare");
+            Engine.RunFrames(2);
+
+            Assert.True(GameObject.Find("Plain") != null);
         }
 
         [Fact]

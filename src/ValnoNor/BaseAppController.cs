@@ -50,7 +50,8 @@ namespace ValnoNor
                 this._internalStartupItems[num].Setup(this);
                 num--;
             }
-            if (num2 == 0)
+            // With no startup items nothing will report complete, so the manager starts here.
+            if (this.StartupItems.Count == 0)
             {
                 this.AllObjectsSetup();
             }

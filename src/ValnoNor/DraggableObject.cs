@@ -290,6 +290,10 @@ namespace ValnoNor
 					hitPos = !MoveToUI ?realPos: _UICamera.ScreenToWorldPoint(Input.mousePosition) + Camera.main.transform.position;
 					hitPos.z = 0;
 					
+					if (_dragArea != null)
+					{
+						_dragArea.enabled = true;
+					}
 					return true;
 				}
 			}

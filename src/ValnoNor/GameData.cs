@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using System.Reflection;
 using UnityEngine;
@@ -154,7 +155,7 @@ namespace ValnoNor
                                 }
                                 else
                                 {
-                                    list.Add (Convert.ChangeType(value, type));
+                                    list.Add (Convert.ChangeType(value, type, CultureInfo.InvariantCulture));
                                 }
                             }
 
@@ -162,9 +163,9 @@ namespace ValnoNor
                         }
                         else    // Everything else
                         {
-                            // Convert.ChangeType parses numbers using the current culture's
-                            // format.
-                            field.SetValue(vo, Convert.ChangeType(attr.InnerText,field.FieldType));
+                            // Numbers are read in the invariant culture, as the config file
+                            // writes them, whatever the device's locale.
+                            field.SetValue(vo, Convert.ChangeType(attr.InnerText,field.FieldType, CultureInfo.InvariantCulture));
                         }
                     }
 

@@ -4,6 +4,10 @@ using System;
 using System.Xml;
 using System.Reflection;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Security;
+using System.Text.RegularExpressions;
 
 
 namespace ValnoNor
@@ -78,6 +82,7 @@ namespace ValnoNor
         {
             // Throws if no profile has been loaded yet.
             System.Type t = _activeProfile.GetType();
+            int profileID = _activeProfile.ProfileID;
             FieldInfo[] info = t.GetFields();
 
             for (int i = 0; i < info.Length; i++)
@@ -90,8 +95,9 @@ namespace ValnoNor
                 }
             }
 
-            // Always writes slot 0, and writes an empty root instead of the reset profile.
-            Save(null, 0);
+            // The reset profile keeps its slot and is written there.
+            _activeProfile.ProfileID = profileID;
+            Save(_activeProfile);
         }
 
         public T GetActiveProfile<T>() where T : PlayerProfile
@@ -153,8 +159,8 @@ namespace ValnoNor
         {
             // put root node on
             string xml = string.Empty;
-            // Values are written without XML escaping, so strings containing < or & will not parse
-            // back.
+            // Values are written XML-escaped and in the invariant culture, so any text and any
+            // number parse back.
             xml += "<UserData>\n";
 
             if (data != null)
@@ -199,7 +205,7 @@ namespace ValnoNor
             // if valid
             if (value != null)
             {
-                return value.ToString();
+                return SecurityElement.Escape(Convert.ToString(value, CultureInfo.InvariantCulture));
             }
             else
             {
@@ -221,8 +227,9 @@ namespace ValnoNor
                 // loop though list count
                 for (int i = 0; i < list.Count; i++)
                 {
-                    // write the lists value as string
-                    xml += list[i].ToString();
+                    // write the lists value as string; a comma or backslash inside it is escaped
+                    // with a backslash, so only the separators split it on reading
+                    xml += SecurityElement.Escape(Convert.ToString(list[i], CultureInfo.InvariantCulture).Replace("\\", "\\\\").Replace(",", "\\,"));
                     // if next value is available add a ,
                     if (i < list.Count - 1)
                     {
@@ -286,15 +293,15 @@ namespace ValnoNor
 
         private void SetBasicTypeFromXML<T>(T profile, FieldInfo info, string value) where T : PlayerProfile
         {
-            // Text is converted with the current culture. An empty element fails to convert for
-            // numeric and bool fields.
-            info.SetValue(profile, Convert.ChangeType(value, info.FieldType));
+            // Text is converted with the invariant culture and enums by name. An empty element
+            // fails to convert for numeric and bool fields.
+            info.SetValue(profile, info.FieldType.IsEnum ? System.Enum.Parse(info.FieldType, value, true) : Convert.ChangeType(value, info.FieldType, CultureInfo.InvariantCulture));
         }
 
         private void SetListFromXML<T>(T profile, FieldInfo info, string value) where T : PlayerProfile
         {
-            // split the string value at ,
-            string[] split = value.Split(',');
+            // split the string value at the commas no backslash escapes, then drop the escapes
+            string[] split = Regex.Split(value, @"(?<=(?:^|[^\\])(?:\\\\)*),").Select(p => Regex.Replace(p, @"\\(.)", "$1")).ToArray();
             // get the type that the list should be made of
             Type type = info.FieldType.GetGenericArguments()[0];
             // create the list
@@ -314,7 +321,7 @@ namespace ValnoNor
                     }
                     else
                     {
-                        list.Add(Convert.ChangeType(s, type));
+                        list.Add(Convert.ChangeType(s, type, CultureInfo.InvariantCulture));
                     }
 
                 }

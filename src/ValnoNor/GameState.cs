@@ -154,8 +154,10 @@ namespace ValnoNor
                 // skip entries.
                 for (int i = this._behaviours.Count - 1; i > -1; i--)
                 {
-                    this._behaviours[i].UpdateLoop();
-                    this._behaviours[i].UpdateIdle();
+                    // Held here, so one that removes itself in UpdateLoop still gets its UpdateIdle.
+                    ScaryBehaviour behaviour = this._behaviours[i];
+                    behaviour.UpdateLoop();
+                    behaviour.UpdateIdle();
                 }
             }
         }

@@ -257,8 +257,9 @@ namespace ValnoNor
                 }
                 else
                 {
-                    // When overridden without a handler, Escape is ignored here.
-                    if (!_overrideBackButton)
+                    // When overridden without a handler, Escape is ignored here; a custom handler
+                    // still runs.
+                    if (!_overrideBackButton || _customBackHandler != null)
                     {
                         GoBack();
                     }

@@ -60,6 +60,7 @@ namespace ValnoNor
             screenShot.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
 
             byte[] bytes = screenShot.EncodeToPNG();
+            Destroy(screenShot);
             string filename = ScreenShotName();
         }
 
@@ -92,6 +93,7 @@ namespace ValnoNor
             Destroy(rt);
             // encode the screenshot as a png (returns byte string)
             byte[] bytes = screenShot.EncodeToPNG();
+            Destroy(screenShot);
 
             _lastScreenshotData = bytes;
         }
@@ -110,9 +112,9 @@ namespace ValnoNor
         {
             int slot = _slots[location];
             slot++;
-            // Slots run from 0 to TOTAL_SLOTS inclusive: 3 becomes 4, which is greater than 3, so
-            // it wraps to 0.
-            if (slot > TOTAL_SLOTS)
+            // Slots run from 0 to TOTAL_SLOTS - 1: 2 becomes 3, which is not below 3, so it wraps
+            // to 0.
+            if (slot >= TOTAL_SLOTS)
             {
                 slot = 0;
             }
