@@ -75,9 +75,9 @@ public class NativeUtils : AbstractService
 
     public void SaveExistingToCameraRoll(string fileName, string mimeType, string albumName, Action completeCallback, Action failCallback)
     {
-        // A null byte array means the file already exists at fileName, so nothing is written
-        // before the native save.
-        SaveToCameraRoll(null, fileName, mimeType, string.Empty, completeCallback, failCallback);
+        // A null byte array means the file already exists at fileName (in the album's folder when
+        // one is named), so nothing is written before the native save.
+        SaveToCameraRoll(null, fileName, mimeType, albumName, completeCallback, failCallback);
     }
 
     public void SaveToCameraRoll(byte[] byteArray, string fileName, string mimeType, Action completeCallback, Action failCallback)

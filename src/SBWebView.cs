@@ -412,7 +412,9 @@ public class SBWebView : MonoBehaviour
 			result = System.IO.File.ReadAllBytes(src);
 		}
 
-		// The bundled file is copied to persistent data so it can be opened by a file URL.
+		// The bundled file is copied to persistent data so it can be opened by a file URL; its
+		// folder is made first whichever way the file was read.
+		Directory.CreateDirectory (System.IO.Path.GetDirectoryName (dst));
 		System.IO.File.WriteAllBytes (dst, result);
 		
 		webViewObject.LoadURL ("file://" + dst.Replace(" ", "%20"));

@@ -102,7 +102,14 @@ public class ScreenshotManager : AbstractService
         }
         else
         {
-            Application.CaptureScreenshot(screenshotFilename);
+            // iOS writes a relative name into persistentDataPath; elsewhere it is taken from the
+            // working folder, so the full path is given. The capture is written at the end of the
+            // frame or later, so the event waits for the file.
+            Application.CaptureScreenshot(Application.platform == RuntimePlatform.IPhonePlayer ? screenshotFilename : path);
+            while (!File.Exists(path))
+            {
+                yield return null;
+            }
         }
 
         // Raising the event with no subscribers throws, so callers passing true must subscribe
@@ -222,8 +229,8 @@ public class ScreenshotManager : AbstractService
 
         string path = Application.persistentDataPath + "/" + fileName + ".png";
 
-        // Files are written only on Android and Windows; on other platforms nothing is written,
-        // yet the callback still reports the path.
+        // Android writes the file and gives the gallery a moment; every other platform writes it
+        // at once.
         if (Application.platform == RuntimePlatform.Android)
         {
             AndroidJavaClass obj = new AndroidJavaClass("com.ryanwebb.androidscreenshot.MainActivity");
@@ -234,7 +241,7 @@ public class ScreenshotManager : AbstractService
                 photoSaved = true;
             }
         }
-        else if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor)
+        else
         {
             File.WriteAllBytes(path, bytes);
         }

@@ -110,6 +110,11 @@ namespace Tests
 
             io.SaveImageToDisk("full");
             Assert.True(File.Exists(Data("full.png")));
+
+            Engine.Platform = RuntimePlatform.IPhonePlayer;
+            io.SaveImageToDisk(Png(12, 10), "phone", true);
+            Engine.RunFrames(1);
+            Assert.True(File.Exists(Data("phone.png")));
         }
 
         [Fact]
@@ -162,9 +167,12 @@ namespace Tests
 
             native.SaveToCameraRoll(Png(8, 8), "pic.png", "image/png", "Album", yes, no);
             Assert.True(File.Exists(Data("Album", "pic.png")) && File.Exists(Data("Gallery", "pic.png")));
+            File.Copy(Data("Album", "pic.png"), Data("Album", "kept.png"));
+            native.SaveExistingToCameraRoll("kept.png", "image/png", "Album", yes, no);
+            Assert.True(File.Exists(Data("Gallery", "kept.png")));
             native.SavePDF(Data("Album"), "pic.png", yes, no);
             native.SavePDF(Data("Album"), "missing.pdf", yes, no);
-            Assert.Equal("nyyyn", answers);
+            Assert.Equal("nyyyyn", answers);
             Assert.True(File.Exists(Data("Downloads", "pic.png")));
 
             native.ShowLoadingSpinner();
