@@ -39,16 +39,15 @@ namespace ValnoNor
 
         private void BeginAppStartup()
         {
-            int num = this.StartupItems.Count - 1;
-            int num2 = -1;
+            int index = this.StartupItems.Count - 1;
 			// A copy, so finished items can be removed without touching the inspector list.
 			_internalStartupItems = new List<AbstractStartupObject>(StartupItems.ToArray());
             _internalStartupItems.Reverse();
             // Walking the reversed copy from its end calls Setup in inspector order.
-            while (num > num2)
+            while (index > -1)
             {
-                this._internalStartupItems[num].Setup(this);
-                num--;
+                this._internalStartupItems[index].Setup(this);
+                index--;
             }
             // With no startup items nothing will report complete, so the manager starts here.
             if (this.StartupItems.Count == 0)

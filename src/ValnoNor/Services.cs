@@ -59,23 +59,23 @@ namespace ValnoNor
 
         protected T CreateGenericService<T>() where T : AbstractService
         {
-            GameObject gameObject = new GameObject();
-            T local = gameObject.AddComponent<T>();
-            gameObject.transform.SetParent(transform);
+            GameObject serviceObject = new GameObject();
+            T service = serviceObject.AddComponent<T>();
+            serviceObject.transform.SetParent(transform);
             // Named after the type so each service child is identifiable in the hierarchy.
-            gameObject.name = typeof(T).Name;
-            local.Setup();
-            return local;
+            serviceObject.name = typeof(T).Name;
+            service.Setup();
+            return service;
         }
 
         protected T FindService<T>() where T : MonoBehaviour
         {
             // Throws a NullReferenceException on the next line when no object of type T is in the
             // scene.
-            MonoBehaviour local = FindObjectOfType<T>();
-            local.transform.SetParent(transform);
-            local.name = typeof(T).Name;
-            return local as T;
+            T service = FindObjectOfType<T>();
+            service.transform.SetParent(transform);
+            service.name = typeof(T).Name;
+            return service;
         }
 
         // Properties
