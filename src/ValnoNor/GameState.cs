@@ -208,14 +208,14 @@ namespace ValnoNor
         {
             this._currentTracker = null;
             this._idleInput = null;
-            Services.Input.EventPressed -= new InputManager.InputEvent(this.InternalInputDown);
-            Services.Input.EventReleased -= new InputManager.InputEvent(this.InternalInputUp);
+            Services.Input.EventPressed -= this.InternalInputDown;
+            Services.Input.EventReleased -= this.InternalInputUp;
         }
 
         private void AddInputEvents()
         {
-            Services.Input.EventPressed += new InputManager.InputEvent(this.InternalInputDown);
-            Services.Input.EventReleased += new InputManager.InputEvent(this.InternalInputUp);
+            Services.Input.EventPressed += this.InternalInputDown;
+            Services.Input.EventReleased += this.InternalInputUp;
         }
 
         public void MuteAudio(bool mute, bool save = true)

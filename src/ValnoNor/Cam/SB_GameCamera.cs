@@ -18,9 +18,9 @@ namespace ValnoNor.Cam
         /// These ratios are rounded to two places so they compare equal to Ratio, which is rounded
         /// the same way; 2/3 becomes 0.67 and 16/9 becomes 0.56.
         /// </summary>
-        public static float RATIO_3x2 = ((float) Math.Round((double) 0.666666686534882, 2));
-        public static float RATIO_4x3 = ((float) Math.Round((double) 0.75, 2));
-        public static float RATIO_16x9 = ((float) Math.Round((double) 0.5625, 2));
+        public static float RATIO_3x2 = ((float) Math.Round(2f / 3f, 2));
+        public static float RATIO_4x3 = ((float) Math.Round(0.75, 2));
+        public static float RATIO_16x9 = ((float) Math.Round(0.5625, 2));
 
         // Methods
         private void Awake()
@@ -62,8 +62,8 @@ namespace ValnoNor.Cam
             {
                 // A 1920 by 1080 landscape screen gives 1080/1920 = 0.5625, rounded to 0.56, which
                 // passes the 16:9 check.
-                float zo = (float) Screen.height / (float) Screen.width;
-                return (float) Math.Round((double) zo, 2);
+                float ratio = (float) Screen.height / (float) Screen.width;
+                return (float) Math.Round(ratio, 2);
             }
         }
     }
