@@ -133,9 +133,9 @@ namespace ValnoNor
                 // A non-null profile saves to its own ProfileID, which overrides the argument.
                 profileID = data.ProfileID;
             }
-            string savePath = CreateXMLFromObject(data);
+            string xml = CreateXMLFromObject(data);
             // The whole file is overwritten on every save.
-            System.IO.File.WriteAllText(GetProfileFilename(profileID), savePath);
+            System.IO.File.WriteAllText(GetProfileFilename(profileID), xml);
         }
 
         private void CreateXMLFile(int profileID)
@@ -247,10 +247,7 @@ namespace ValnoNor
         private string CreateXMLNodeFromDictionary(FieldInfo field, object o)
         {
             // Dictionary fields are written as empty elements, and their contents are not saved.
-            Type t1 = field.FieldType.GetGenericArguments()[0];
-            Type t2 = field.FieldType.GetGenericArguments()[1];
-            string s = string.Empty;
-            return s;
+            return string.Empty;
         }
 
         // this function parse the xml string back to a Profile

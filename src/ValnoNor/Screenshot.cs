@@ -118,9 +118,8 @@ namespace ValnoNor
             {
                 slot = 0;
             }
-            int returnSlot = slot;
             _slots[location] = slot;
-            return returnSlot;
+            return slot;
         }
 
         private void LoadSlots(LocationType location)
