@@ -186,7 +186,7 @@ public class SnowmanDecorator : SnowballGameSection {
 		}
 
 		for(int i = 0; i < imgLimit; i++) {
-			GameObject carouselItem = (GameObject)Instantiate(baseCarouselItem);
+			GameObject carouselItem = Instantiate(baseCarouselItem);
 			tk2dBaseSprite itemSprite = carouselItem.GetComponent<tk2dBaseSprite>();
 			SB_CarouselDataItem itemData = carouselItem.GetComponent<SB_CarouselDataItem>();
 
@@ -260,7 +260,7 @@ public class SnowmanDecorator : SnowballGameSection {
 		_carousel.Enable();
 		_carousel.SetupBounds();
 		_bringCarouselOn = false;
-		_carousel.ScrollOn(3, 0.5f);
+		_carousel.ScrollOn(SB_BaseCarousel.POSITION_RIGHT, 0.5f);
 
 		ShowButton(0.75f);
 	}
@@ -347,7 +347,7 @@ public class SnowmanDecorator : SnowballGameSection {
 				if(!_carousel.IsInCarousel(inputPos)){
 					SB_CarouselDataItem data = _carousel.GetSelected();
 					if(data != null){
-						Vector2 mousePos = (Vector2)Camera.main.ScreenToWorldPoint(tracker.Position);
+						Vector2 mousePos = Camera.main.ScreenToWorldPoint(tracker.Position);
 						StartDrag(data, mousePos);
 						PlaceDragItem();
 						StopDrag();
@@ -436,7 +436,7 @@ public class SnowmanDecorator : SnowballGameSection {
 
 	private void StartDrag(SB_CarouselDataItem item, Vector2 pos) {
 		_carousel.Disable();
-		SB_CarouselDataItem dragItemData = (SB_CarouselDataItem)_dragItem.GetComponent<SB_CarouselDataItem>();
+		SB_CarouselDataItem dragItemData = _dragItem.GetComponent<SB_CarouselDataItem>();
 		dragItemData.objectId = item.objectId;
 		dragItemData.objectRef = item.objectRef;
 
@@ -463,10 +463,10 @@ public class SnowmanDecorator : SnowballGameSection {
 
 	private void PlaceDragItem() {
 
-		SB_CarouselDataItem dragItemData =  (SB_CarouselDataItem)_dragItem.GetComponent<SB_CarouselDataItem>();
+		SB_CarouselDataItem dragItemData =  _dragItem.GetComponent<SB_CarouselDataItem>();
 		// Clones the drag object, so the copy also gets its scale and sprite.
-		GameObject newObj = (GameObject)Instantiate(_dragItem);
-		SB_CarouselDataItem newItemData = (SB_CarouselDataItem)newObj.GetComponent<SB_CarouselDataItem>();
+		GameObject newObj = Instantiate(_dragItem);
+		SB_CarouselDataItem newItemData = newObj.GetComponent<SB_CarouselDataItem>();
 		newItemData.objectId = dragItemData.objectId;
 		newItemData.objectRef = dragItemData.objectRef;
 

@@ -59,7 +59,7 @@ public class TitleView : BaseScaryBestiesView
 		
 		_playBtn = (ScaffoldingUGUIButton)GetButtonForName("PlayButton");
 		_playBtnRect = _playBtn.GetComponent<RectTransform>();
-		_initPlayBtnPos = (Vector3)_playBtnRect.anchoredPosition;
+		_initPlayBtnPos = _playBtnRect.anchoredPosition;
 		// Starts 120 units below its rest position; IntroComplete tweens it back up.
 		_playBtnRect.anchoredPosition3D += Vector3.down * 120f; 
 		
