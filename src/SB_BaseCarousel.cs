@@ -686,7 +686,7 @@ public class SB_BaseCarousel : SB_Base
 		// the spread made in ScrollToItemClosestToCenter.
 		if (_centralItem != null) {
 	        foreach (SB_CarouselDataItem item in _items) {
-	            item.transform.localPosition = ((SB_CarouselDataItem)item).defaultPos;
+	            item.transform.localPosition = item.defaultPos;
 	            item.transform.localScale = new Vector3 (item.scale, item.scale, 1);
 	        }
 		}
