@@ -104,18 +104,16 @@ namespace ValnoNor
 
 		private void CreateUIChannel()
 		{
-			// This local variable shadows the UIChannel field, which is why the field is reached
-			// through this. on the lines below.
-			GameObject UIChannel = new GameObject ();
-			UIChannel.transform.SetParent(transform);
-			UIChannel.name = "UI GROUP";
+			GameObject UIGroup = new GameObject ();
+			UIGroup.transform.SetParent(transform);
+			UIGroup.name = "UI GROUP";
 
 			// Interface sounds go to the SFX mixer group and the sfxVolume parameter, so the
 			// effects volume setting controls them as well.
 			AudioMixerGroup mixerGroup = _masterAudioMixer.FindMatchingGroups("Master/SFX")[0];
-			this.UIChannel = UIChannel.AddComponent<AudioChannel>();
-            this.UIChannel.AmountOfSources = 15;
-			this.UIChannel.Setup(mixerGroup, "sfxVolume");
+			UIChannel = UIGroup.AddComponent<AudioChannel>();
+            UIChannel.AmountOfSources = 15;
+			UIChannel.Setup(mixerGroup, "sfxVolume");
 		}
 
 		private void CreateBGMusicChannel()
